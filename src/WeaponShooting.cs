@@ -238,7 +238,7 @@ public class WeaponShooting : MonoBehaviour
             var enemyAI = hit.transform.GetComponent<EnemyAI>();
             if (enemyAI != null)
             {
-                enemyAI.TakeDamage(damage);
+                enemyAI.TakeDamage(damage, false);
                 
             }
 
