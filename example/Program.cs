@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
@@ -76,7 +77,7 @@ public static class Program
         var level = Level.Current;
         if (level == null || !level.player)
         {
-            Console.WriteLine($"t={Time.time:0.00} (the level is gone)");
+            Console.WriteLine($"t={Time.time:0.00} scene={SceneManager.GetActiveScene().name}: the level is gone");
             return;
         }
         var open = new[] { "DeadPanel", "CodePanel", "WeaponUI", "Blood", "Parachute", "CheckPointEffect" }

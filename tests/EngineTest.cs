@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -32,4 +34,8 @@ public abstract class EngineTest
         Host.Hold();
         Host.Step();
     }
+
+    /// <summary>Clicks the active Button on the object of that name, as a player would.</summary>
+    protected static void Click(string name) =>
+        UnityEngine.Object.FindObjectsOfType<Button>(false).First(b => b.gameObject.name == name).onClick.Invoke();
 }

@@ -46,11 +46,4 @@ public class LevelTests : EngineTest
         Assert.False(codeLock.air1.activeSelf || codeLock.vfx2.activeSelf || codeLock.puzzleUI.activeSelf);
         Assert.True(level.player.canMove);
     }
-
-    /// <summary>Clicks the active Button on the object of that name, as a player would.</summary>
-    static void Click(string name)
-    {
-        foreach (var button in Object.FindObjectsOfType<UnityEngine.UI.Button>(false))
-            if (button.gameObject.name == name) button.onClick.Invoke();
-    }
 }
