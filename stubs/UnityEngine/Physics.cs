@@ -105,7 +105,7 @@ namespace UnityEngine
     {
         internal ControllerColliderHit(Collider collider) => this.collider = collider;
 
-        public Collider collider { get; }
+        internal readonly Collider collider;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
     }
@@ -114,7 +114,7 @@ namespace UnityEngine
     {
         internal Collision(Collider collider) => this.collider = collider;
 
-        public Collider collider { get; }
+        internal readonly Collider collider;
         public GameObject gameObject => collider.gameObject;
     }
 
