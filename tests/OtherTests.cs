@@ -53,18 +53,18 @@ public class OtherTests : EngineTest
     }
 
     [Fact]
-    public void SavedSettingsAreLoadedBackInANewWorld()
+    public void SavedSettingsComeBackOnTheNextStart()
     {
         var ui = Settings();
         Host.Step();
-        (ui.sensitivitySlider.value, ui.volumeSlider.value, ui.qualityDropdown.value) = (4, 0.2f, 1);
+        (ui.sensitivitySlider.value, ui.volumeSlider.value, ui.qualityDropdown.value) = (7.5f, 0.9f, 3);
         ui.saveButton.onClick.Invoke();
         Host.Reset();
         ui = Settings();
         Host.Step();
-        Assert.Equal(4f, ui.sensitivitySlider.value);
-        Assert.Equal(0.2f, ui.volumeSlider.value);
-        Assert.Equal(1, QualitySettings.GetQualityLevel());
+        Assert.Equal(7.5f, ui.sensitivitySlider.value);
+        Assert.Equal(0.9f, ui.volumeSlider.value);
+        Assert.Equal(3, QualitySettings.GetQualityLevel());
     }
 
     [Fact]

@@ -6,7 +6,7 @@ namespace UnityEngine.AI
     /// <summary>While enabled, not stopped and given a destination, moves straight toward it.</summary>
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f;
+        internal float speed = 3.5f;
         public float stoppingDistance;
         public bool isStopped;
         bool hasDestination;

@@ -37,9 +37,7 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
@@ -54,7 +52,7 @@ namespace UnityEngine
     {
         public float x, y;
 
-        public Vector2(float x, float y)
+        internal Vector2(float x, float y)
         {
             this.x = x;
             this.y = y;
@@ -66,7 +64,7 @@ namespace UnityEngine
     /// <summary>Unit quaternion; Euler angles are degrees applied Z, then X, then Y.</summary>
     public struct Quaternion
     {
-        public float x, y, z, w;
+        internal float x, y, z, w;
 
         internal Quaternion(float x, float y, float z, float w)
         {
@@ -133,7 +131,7 @@ namespace UnityEngine
 
     public struct Color
     {
-        public float r, g, b, a;
+        internal float r, g, b, a;
 
         public Color(float r, float g, float b)
         {
@@ -195,7 +193,7 @@ namespace UnityEngine
 
     public struct Ray
     {
-        public Vector3 origin, direction;
+        internal Vector3 origin, direction;
 
         public Ray(Vector3 origin, Vector3 direction)
         {
@@ -207,7 +205,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point, normal;
-        public float distance;
         public Collider collider;
         public Transform transform => collider.transform;
     }

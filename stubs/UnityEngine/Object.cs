@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+    public enum SendMessageOptions { DontRequireReceiver }
 
     public class Object
     {
@@ -65,7 +65,7 @@ namespace UnityEngine
 
         public Transform transform { get; }
         public bool activeSelf { get; internal set; } = true;
-        public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        internal bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         internal void Attach(Component c)
         {
@@ -125,11 +125,7 @@ namespace UnityEngine
         public bool CompareTag(string tag) => go.CompareTag(tag);
 
         /// <summary>Calls the method, private too, on every MonoBehaviour of this object.</summary>
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            if (!Host.Send(go, methodName) && options == SendMessageOptions.RequireReceiver)
-                Debug.Log($"SendMessage {methodName} has no receiver!");
-        }
+        public void SendMessage(string methodName, SendMessageOptions options) => Host.Send(go, methodName);
     }
 
     public class Behaviour : Component

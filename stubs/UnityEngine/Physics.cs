@@ -43,21 +43,19 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
 
         internal override Box Bounds()
         {
             var s = transform.lossyScale;
-            return Box.Around(transform.position + Vector3.Scale(s, center), Abs(Vector3.Scale(s, size)) / 2);
+            return Box.Around(transform.position, Abs(Vector3.Scale(s, size)) / 2);
         }
     }
 
     public class CharacterController : Collider
     {
-        public Vector3 center;
-        public float radius = 0.5f;
-        public float height = 2f;
+        internal float radius = 0.5f;
+        internal float height = 2f;
         [NonSerialized] bool inHit;
 
         public bool isGrounded { get; private set; }
@@ -66,7 +64,7 @@ namespace UnityEngine
         {
             var s = Abs(transform.lossyScale);
             var half = new Vector3(radius * s.x, Math.Max(height / 2, radius) * s.y, radius * s.z);
-            return Box.Around(transform.position + Vector3.Scale(s, center), half);
+            return Box.Around(transform.position, half);
         }
 
         /// <summary>
@@ -121,7 +119,7 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public float mass = 1f;
+        internal float mass = 1f;
         public Vector3 velocity;
 
         public void AddForce(Vector3 force, ForceMode mode) => velocity += force / mass;
@@ -221,7 +219,7 @@ namespace UnityEngine
                 best = near;
                 var normal = Vector3.zero;
                 normal[axis] = ray.direction[axis] > 0 ? -1 : 1;
-                hitInfo = new RaycastHit { point = ray.origin + ray.direction * near, normal = normal, distance = near, collider = c };
+                hitInfo = new RaycastHit { point = ray.origin + ray.direction * near, normal = normal, collider = c };
             }
             return hitInfo.collider != null;
         }

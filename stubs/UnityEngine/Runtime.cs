@@ -18,8 +18,8 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        Space = 32,
+        Alpha1 = 49, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         A = 97, D = 100, E, F, G, K = 107, R = 114, S, W = 119,
         UpArrow = 273, DownArrow, RightArrow, LeftArrow, LeftShift = 304, Mouse0 = 323,
     }
@@ -67,15 +67,17 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         const string FileName = "PlayerPrefs.txt";
-        static readonly Dictionary<string, object> values = Load();
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        static Dictionary<string, object> Load()
+        static PlayerPrefs() => Load();
+
+        /// <summary>Reads back what was saved, as a new start does; what wasn't saved is gone.</summary>
+        internal static void Load()
         {
-            var loaded = new Dictionary<string, object>();
-            if (!File.Exists(FileName)) return loaded;
+            values.Clear();
+            if (!File.Exists(FileName)) return;
             foreach (var parts in File.ReadAllLines(FileName).Select(l => l.Split('\t')).Where(p => p.Length == 3))
-                loaded[parts[0]] = parts[1] == "int" ? int.Parse(parts[2], CultureInfo.InvariantCulture) : float.Parse(parts[2], CultureInfo.InvariantCulture);
-            return loaded;
+                values[parts[0]] = parts[1] == "int" ? int.Parse(parts[2], CultureInfo.InvariantCulture) : (object)float.Parse(parts[2], CultureInfo.InvariantCulture);
         }
 
         public static bool HasKey(string key) => values.ContainsKey(key);
@@ -83,7 +85,13 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetInt(string key, int value) => values[key] = value;
-        public static void DeleteAll() => values.Clear();
+
+        /// <summary>Removes the keys for good: the saved file goes too.</summary>
+        public static void DeleteAll()
+        {
+            values.Clear();
+            File.Delete(FileName);
+        }
 
         public static void Save() => File.WriteAllLines(FileName, values.Select(p =>
             $"{p.Key}\t{(p.Value is int ? "int" : "float")}\t{Convert.ToString(p.Value, CultureInfo.InvariantCulture)}"));

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (not Unity): the UI and TextMeshPro components the scripts use,
 // holding their values with nothing drawn.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -66,12 +65,7 @@ namespace TMPro
     /// <summary>A value of -1 means nothing is chosen yet; onValueChanged fires when it changes.</summary>
     public class TMP_Dropdown : Behaviour
     {
-        public class OptionData
-        {
-            public string text;
-        }
-
-        public List<OptionData> options = new List<OptionData>();
+        internal readonly List<string> options = new List<string>();
         public UnityEvent<int> onValueChanged = new UnityEvent<int>();
         int current = -1;
 
@@ -87,7 +81,7 @@ namespace TMPro
         }
 
         public void ClearOptions() => options.Clear();
-        public void AddOptions(List<string> optionNames) => options.AddRange(optionNames.Select(n => new OptionData { text = n }));
+        public void AddOptions(List<string> optionNames) => options.AddRange(optionNames);
 
         /// <summary>Redraws the caption; nothing is drawn here.</summary>
         public void RefreshShownValue() { }
