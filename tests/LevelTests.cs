@@ -5,19 +5,40 @@ using Xunit;
 public class LevelTests : EngineTest
 {
     [Fact]
-    public void PlayerFallsOntoTheFloorAndWalksWithW()
+    public void PlayerFallsWalksJumpsFromTheGroundLooksAroundRunsAndStopsWhenItCannotMove()
     {
-        var level = Level.Load();
+        var player = Level.Load().player;
         Run(1);
-        Assert.Equal(1f, level.player.transform.position.y, 2);
-        Assert.True(level.player.characterController.isGrounded);
+        Assert.Equal(1f, player.transform.position.y, 2);
+        Assert.True(player.characterController.isGrounded);
+        Host.Hold(KeyCode.Space);
+        Run(0.4f);
+        Assert.InRange(player.transform.position.y, 2.4f, 2.8f);
+        Host.Hold();
+        Run(1);
         Host.Hold(KeyCode.W);
         Run(0.5f);
-        Assert.Equal(3.75f, level.player.transform.position.z, 1);
+        Assert.Equal(3.75f, player.transform.position.z, 1);
+        Host.Hold();
+        Host.SetAxis("Mouse X", 45);
+        Host.SetAxis("Mouse Y", -100);
+        Host.Step();
+        Assert.Equal(1f, player.transform.forward.x, 2);
+        Assert.Equal(-0.71f, player.playerCamera.transform.forward.y, 2);
+        Host.Hold(KeyCode.W, KeyCode.LeftShift);
+        Run(0.5f);
+        Assert.InRange(player.transform.position.x, 5.7f, 5.8f);
+        player.canMove = false;
+        var stopped = player.transform.position;
+        Host.Hold(KeyCode.W, KeyCode.Space);
+        Host.SetAxis("Mouse X", 45);
+        Run(0.5f);
+        Assert.True(Vector3.Distance(stopped, player.transform.position) < 0.01f);
+        Assert.Equal(1f, player.transform.forward.x, 2);
     }
 
     [Fact]
-    public void EFacingTheDoorCallsItsShowPuzzle()
+    public void EFacingTheDoorCallsItsShowPuzzleAndCloseRestoresMovementAndCursor()
     {
         var level = Level.Load();
         level.player.transform.position = new Vector3(0, 1, 12.5f);
@@ -25,6 +46,11 @@ public class LevelTests : EngineTest
         Assert.True(level.codeLock.puzzleUI.activeSelf);
         Assert.False(level.player.canMove);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
+        Click("Close");
+        Assert.False(level.codeLock.puzzleUI.activeSelf);
+        Assert.True(level.player.canMove);
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+        Assert.False(Cursor.visible);
     }
 
     [Fact]

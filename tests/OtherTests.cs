@@ -1,3 +1,4 @@
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -8,7 +9,7 @@ using Xunit;
 public class OtherTests : EngineTest
 {
     [Fact]
-    public void EPicksUpAPickableObjectAndGThrowsItAlongWorldZ()
+    public void EPicksUpAPickableObjectInRangeAndGThrowsItAlongWorldZ()
     {
         var camera = Level.Make("Camera", null, Vector3.up);
         camera.tag = "MainCamera";
@@ -16,8 +17,15 @@ public class OtherTests : EngineTest
         var picUp = camera.AddComponent<PicUp>();
         picUp.hand = Level.Make("Hand", camera.transform, Vector3.forward).transform;
         camera.transform.rotation = Quaternion.Euler(0, 90, 0);
-        var crate = Level.Box("Crate", new Vector3(2, 1, 0), new Vector3(1, 1, 1), tag: "Pickable");
+        var crate = Level.Box("Crate", new Vector3(4, 1, 0), new Vector3(1, 1, 1), tag: "Pickable");
         crate.AddComponent<Rigidbody>();
+        Press(KeyCode.E);
+        Assert.Null(crate.transform.parent);
+        crate.transform.position = new Vector3(2, 1, 0);
+        crate.tag = "Untagged";
+        Press(KeyCode.E);
+        Assert.Null(crate.transform.parent);
+        crate.tag = "Pickable";
         Press(KeyCode.E);
         Assert.Equal(picUp.hand, crate.transform.parent);
         Press(KeyCode.G);
@@ -84,15 +92,15 @@ public class OtherTests : EngineTest
     [Fact]
     public void SceneButtonsLoadByNameAndByBuildIndex()
     {
-        Host.SetScenes(("Menu", () => { }), ("Game", () => { }));
+        Host.SetScenes(("Menu", () => { }), ("Game", () => { }), ("Credits", () => { }));
         var loader = Level.Make("Loader").AddComponent<SceneLoader>();
         Object.DontDestroyOnLoad(loader.gameObject);
-        Button(() => loader.LoadNextScene("Game")).onClick.Invoke();
+        Button(() => loader.LoadNextScene("Credits")).onClick.Invoke();
+        Host.Step();
+        Assert.Equal("Credits", SceneManager.GetActiveScene().name);
+        Button(() => loader.LoadByBuildIndex(1)).onClick.Invoke();
         Host.Step();
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
-        Button(() => loader.LoadByBuildIndex(0)).onClick.Invoke();
-        Host.Step();
-        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
     }
 
     [Fact]
@@ -138,15 +146,20 @@ public class OtherTests : EngineTest
     }
 
     [Fact]
-    public void FallingOntoTheFloorShowsTheLosePanelAndStopsThePlayer()
+    public void FallingOntoAKillOrFloorObjectShowsTheLosePanelAndStopsThePlayer()
     {
         var player = Level.Load().player;
-        Level.Box("Pit", new Vector3(40, 0, 0), new Vector3(4, 1, 4), tag: "Floor");
-        var kill = Level.Box("Faller", new Vector3(40, 2, 0), new Vector3(1, 1, 1)).AddComponent<Miis_Kill>();
-        kill.gameObject.AddComponent<Rigidbody>();
-        (kill.fpsController, kill.loosPanel) = (player, player.deadPanel);
+        var panels = new[] { ("kill", 40f), ("Floor", 50f) }.Select(((string tag, float x) pit) =>
+        {
+            Level.Box("Pit", new Vector3(pit.x, 0, 0), new Vector3(4, 1, 4), tag: pit.tag);
+            var kill = Level.Box("Faller", new Vector3(pit.x, 2, 0), new Vector3(1, 1, 1)).AddComponent<Miis_Kill>();
+            kill.gameObject.AddComponent<Rigidbody>();
+            (kill.fpsController, kill.loosPanel) = (player, Level.Make("LosePanel"));
+            kill.loosPanel.SetActive(false);
+            return kill.loosPanel;
+        }).ToList();
         Run(1);
-        Assert.True(kill.loosPanel.activeSelf);
+        Assert.All(panels, panel => Assert.True(panel.activeSelf));
         Assert.False(player.canMove);
         Assert.Equal(0.1f, Time.timeScale);
     }
@@ -215,9 +228,9 @@ public class OtherTests : EngineTest
         plain.value = 2;
         button.onClick.Invoke();
         Assert.Equal("Error: Please make a selection", text.text);
-        choice.value = 1;
+        choice.value = 0;
         button.onClick.Invoke();
-        Assert.Equal("Selected values:\n2 - 1", text.text);
+        Assert.Equal("Selected values:\n2 - 0", text.text);
     }
 
     static SettingsUI Settings()

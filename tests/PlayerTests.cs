@@ -92,10 +92,8 @@ public class PlayerTests : EngineTest
         Run(1);
         Assert.InRange(player.transform.position.x, 20, 21);
         player.transform.position = new Vector3(8, 1.1f, 5);
-        Host.Hold(KeyCode.Space);
         Run(1);
         Assert.Equal(6.1f, player.transform.position.y, 1);
-        Host.Hold();
         Level.Box("Spikes", new Vector3(-20, 0, 0), new Vector3(4, 1, 4), tag: "kill");
         player.transform.position = new Vector3(-20, 1.6f, 0);
         Run(1);

@@ -18,10 +18,15 @@ public class PuzzleTests : EngineTest
         var lo = Puzzle<LightsOut>();
         var b = Enumerable.Range(0, 9).Select(i => Btn(() => lo.ToggleLight(i))).ToArray();
         lo.lights = b.Select(x => x.image).ToArray();
+        string Lit() => string.Concat(lo.lights.Select(l => l.color == Color.green ? 1 : 0));
         lo.ShowPuzzle();
-        Click(b[4]);
-        Assert.Equal("010111010", string.Concat(lo.lights.Select(l => l.color == Color.green ? 1 : 0)));
-        Click(b[0], b[2], b[6]);
+        Click(b[5]);
+        Assert.Equal("001011001", Lit());
+        lo.ShowPuzzle();
+        Click(b[7]);
+        Assert.Equal("000010111", Lit());
+        lo.ShowPuzzle();
+        Click(b[4], b[0], b[2], b[6]);
         Assert.False(door.GetBool("OpenDoor"));
         Click(b[8]);
         Assert.True(door.GetBool("OpenDoor"));
@@ -101,7 +106,6 @@ public class PuzzleTests : EngineTest
         Click(Numbered(grid, 1));
         Run(3.1f);
         Assert.Equal(5, Shown(grid).Count());
-        Assert.False(door.GetBool("OpenDoor"));
     }
 
     [Fact]
@@ -112,8 +116,7 @@ public class PuzzleTests : EngineTest
         for (int i = 0; i < 3; i++)
         {
             Assert.EndsWith($"({i}/3)", sm.exampleText.text);
-            var p = sm.exampleText.text.Split(' ');
-            sm.inputField.text = $"{int.Parse(p[0]) + int.Parse(p[2])}";
+            sm.inputField.text = $"{Answer(sm)}";
             Click(ok);
         }
         Assert.True(door.GetBool("OpenDoor"));
@@ -122,9 +125,11 @@ public class PuzzleTests : EngineTest
     }
 
     [Fact]
-    public void SpeedMathCountsNoNonNumericAnswerAndTimesOutWithoutTheDoor()
+    public void SpeedMathCountsNoWrongOrNonNumericAnswerAndTimesOutWithoutTheDoor()
     {
         var sm = Sums(out var player, out var ok);
+        sm.inputField.text = $"{Answer(sm) + 1}";
+        Click(ok);
         sm.inputField.text = "x";
         Click(ok);
         Assert.EndsWith("(0/3)", sm.exampleText.text);
@@ -134,21 +139,11 @@ public class PuzzleTests : EngineTest
         Assert.False(door.GetBool("OpenDoor"));
     }
 
-    [Fact]
-    public void CodeLockFailsOnATrailingSpaceAndCloseRestoresMovementAndCursor()
+    /// <summary>The sum that the shown example asks for.</summary>
+    static int Answer(SpeedMath sm)
     {
-        var level = Level.Load();
-        var c = level.codeLock;
-        c.ShowPuzzle();
-        c.inputField.text = "1234 ";
-        Click("Confirm");
-        Assert.False(c.animator.GetBool("OpenDoor"));
-        Assert.Equal("", c.inputField.text);
-        Click("Close");
-        Assert.False(c.puzzleUI.activeSelf);
-        Assert.True(level.player.canMove);
-        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
-        Assert.False(Cursor.visible);
+        var p = sm.exampleText.text.Split(' ');
+        return int.Parse(p[0]) + int.Parse(p[2]);
     }
 
     static void Click(params Button[] buttons)

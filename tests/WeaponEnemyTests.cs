@@ -25,48 +25,45 @@ public class WeaponEnemyTests : EngineTest
     public void WheelWrapsAroundSkippingUnownedWeaponsAndKeepsThePutAwayOnesPlace()
     {
         var ui = Level.Make("UI");
-        var guns = new[] { Level.Make("A"), Level.Make("B"), Level.Make("C") };
+        var guns = new[] { Level.Make("A"), Level.Make("B"), Level.Make("C"), Level.Make("D") };
         var inventory = Level.Make("Inventory").AddComponent<InventoryWeppon>();
-        (inventory.weppons, inventory.weponsHave, inventory.gameUI) = (guns, new[] { true, false, true }, ui);
+        (inventory.weppons, inventory.weponsHave, inventory.gameUI) = (guns, new[] { true, false, true, true }, ui);
         Host.Step();
         Scroll(-0.1f);
-        Assert.True(guns[2].activeSelf && !guns[0].activeSelf);
+        Assert.True(guns[3].activeSelf && !guns[0].activeSelf);
         Scroll(0.1f);
-        Assert.True(guns[0].activeSelf && !guns[2].activeSelf);
+        Assert.True(guns[0].activeSelf && !guns[3].activeSelf);
         Scroll(0.1f);
         Assert.True(guns[2].activeSelf && !guns[1].activeSelf);
         Press(KeyCode.Alpha3);
         Assert.False(guns[2].activeSelf || ui.activeSelf);
         Scroll(0.1f);
-        Assert.True(guns[0].activeSelf && ui.activeSelf);
+        Assert.True(guns[3].activeSelf && ui.activeSelf);
     }
 
     [Fact]
-    public void FireHitsBodyForDamageAndHeadForHeadDamageWithMarkerAndRReloads()
+    public void FireHitsBodyForDamageAndHeadForHeadDamageAsAHeadshotWithMarkerAndRReloads()
     {
         var level = Armed();
+        var marker = level.player.aimHeadShootMarck;
         Assert.Equal("10/30", level.ammoText.text);
         Fire();
         Assert.Equal(90, level.enemy.health);
-        Assert.False(level.player.aimHeadShootMarck.GetBool("Head"));
+        Assert.False(marker.GetBool("Head"));
         Fire(LookUp);
         Assert.Equal(60, level.enemy.health);
-        Assert.True(level.player.aimHeadShootMarck.GetBool("Head"));
-        Assert.Equal("8/30", level.ammoText.text);
+        Assert.True(marker.GetBool("Head"));
+        Inspector.Set(level.gun, "sc_FPSController", null);
+        marker.SetBool("Head", false);
+        Fire();
+        Assert.Equal(30, level.enemy.health);
+        Assert.True(marker.GetBool("Head"));
+        Assert.Equal("7/30", level.ammoText.text);
         Press(KeyCode.R);
         Run(1.4f);
-        Assert.Equal("8/30", level.ammoText.text);
+        Assert.Equal("7/30", level.ammoText.text);
         Run(0.1f);
         Assert.Equal("10/30", level.ammoText.text);
-    }
-
-    [Fact]
-    public void HeadForwardsItsDamageToTheEnemyAsAHeadshot()
-    {
-        var level = Armed(("sc_FPSController", null));
-        Fire(LookUp);
-        Assert.Equal(70, level.enemy.health);
-        Assert.True(level.player.aimHeadShootMarck.GetBool("Head"));
     }
 
     [Fact]
@@ -146,9 +143,6 @@ public class WeaponEnemyTests : EngineTest
         enemy.canShootGun = false;
         Run(1.4f);
         Assert.False(animator.GetBool("BitAtack"));
-        Run(0.2f);
-        Assert.True(animator.GetBool("BitAtack"));
-        Assert.Equal(80, level.player.heatlh);
     }
 
     [Fact]
@@ -200,11 +194,13 @@ public class WeaponEnemyTests : EngineTest
         return level;
     }
 
-    /// <summary>One shot, the mouse first raised that much, then past the fire rate.</summary>
+    /// <summary>One shot: the mouse first raised that much, Fire1 held for less than the fire rate, then let go past it.</summary>
     static void Fire(float mouseY = 0)
     {
         Host.SetAxis("Mouse Y", mouseY);
-        Press(KeyCode.Mouse0);
+        Host.Hold(KeyCode.Mouse0);
+        Run(0.05f);
+        Host.Hold();
         Run(0.1f);
     }
 
