@@ -54,7 +54,7 @@ public class Level
         return go;
     }
 
-    static Button MakeButton(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
+    public static Button MakeButton(string name, Transform parent, UnityEngine.Events.UnityAction onClick)
     {
         var button = Make(name, parent).AddComponent<Button>();
         button.onClick.AddListener(onClick);

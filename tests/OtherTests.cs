@@ -80,7 +80,7 @@ public class OtherTests : EngineTest
     {
         var menu = Level.Make("Menu").AddComponent<aCTIVEsETTINGS>();
         var panel = menu.settings = Level.Make("Panel");
-        var button = Button(menu.SettingsUse);
+        var button = Level.MakeButton("Button", null, menu.SettingsUse);
         Host.Step();
         Assert.False(panel.activeSelf);
         button.onClick.Invoke();
@@ -95,10 +95,10 @@ public class OtherTests : EngineTest
         Host.SetScenes(("Menu", () => { }), ("Game", () => { }), ("Credits", () => { }));
         var loader = Level.Make("Loader").AddComponent<SceneLoader>();
         Object.DontDestroyOnLoad(loader.gameObject);
-        Button(() => loader.LoadNextScene("Credits")).onClick.Invoke();
+        Level.MakeButton("Button", null, () => loader.LoadNextScene("Credits")).onClick.Invoke();
         Host.Step();
         Assert.Equal("Credits", SceneManager.GetActiveScene().name);
-        Button(() => loader.LoadByBuildIndex(1)).onClick.Invoke();
+        Level.MakeButton("Button", null, () => loader.LoadByBuildIndex(1)).onClick.Invoke();
         Host.Step();
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
     }
@@ -224,7 +224,7 @@ public class OtherTests : EngineTest
         Inspector.Set(sample, "text", text);
         Inspector.Set(sample, "dropdownWithoutPlaceholder", plain);
         Inspector.Set(sample, "dropdownWithPlaceholder", choice);
-        var button = Button(sample.OnButtonClick);
+        var button = Level.MakeButton("Button", null, sample.OnButtonClick);
         plain.value = 2;
         button.onClick.Invoke();
         Assert.Equal("Error: Please make a selection", text.text);
@@ -241,12 +241,5 @@ public class OtherTests : EngineTest
         ui.qualityDropdown = Level.Make("Quality").AddComponent<TMP_Dropdown>();
         ui.saveButton = Level.Make("Save").AddComponent<Button>();
         return ui;
-    }
-
-    static Button Button(UnityEngine.Events.UnityAction onClick)
-    {
-        var button = Level.Make("Button").AddComponent<Button>();
-        button.onClick.AddListener(onClick);
-        return button;
     }
 }

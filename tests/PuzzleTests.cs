@@ -161,13 +161,12 @@ public class PuzzleTests : EngineTest
         return t;
     }
 
-    T Ui<T>(Transform parent = null) where T : Component => Level.Make(typeof(T).Name, parent ?? panel.transform).AddComponent<T>();
+    T Ui<T>() where T : Component => Level.Make(typeof(T).Name, panel.transform).AddComponent<T>();
 
     Button Btn(UnityAction click, Transform parent = null)
     {
-        var b = Ui<Button>(parent);
+        var b = Level.MakeButton("Button", parent ?? panel.transform, click);
         b.gameObject.AddComponent<Image>();
-        b.onClick.AddListener(click);
         return b;
     }
 

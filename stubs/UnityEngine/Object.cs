@@ -33,7 +33,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             var copy = Host.Clone(original, null);
-            var t = copy as Transform ?? (copy as GameObject)?.transform ?? ((Component)(Object)copy).transform;
+            var t = (copy as GameObject)?.transform ?? ((Component)(Object)copy).transform;
             t.position = position;
             t.rotation = rotation;
             return copy;

@@ -69,9 +69,8 @@ namespace UnityEngine
         const string FileName = "PlayerPrefs.txt";
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        static PlayerPrefs() => Load();
-
-        /// <summary>Reads back what was saved, as a new start does; what wasn't saved is gone.</summary>
+        /// <summary>Reads back what was saved, as a new start does (Host.Reset, also run when the world
+        /// first comes up); what wasn't saved is gone.</summary>
         internal static void Load()
         {
             values.Clear();
