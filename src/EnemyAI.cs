@@ -383,6 +383,8 @@ public class EnemyAI : MonoBehaviour
 
         // 5. Возвращаем управление NavMeshAgent
         rb.isKinematic = true;
+        // A body that died during the jump stays where it landed, its agent left off.
+        if (dead) yield break;
 
         NavMeshHit navHit;
         // Находим точку на NavMesh рядом с текущей позицией

@@ -25,6 +25,10 @@ public class MemoryPuzzle : MonoBehaviour
     // Вызывается двери
     public void ShowPuzzle()
     {
+        // A playback still running is stopped, and its lit button cleared, before the new sequence.
+        StopAllCoroutines();
+        foreach (Button button in buttons)
+            button.image.color = Color.white;
         puzzleUI.SetActive(true);
         currentRound = 1; // Начинаем с первого
         Cursor.lockState = CursorLockMode.None;

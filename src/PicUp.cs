@@ -52,9 +52,8 @@ public class PicUp : MonoBehaviour
             if (rb != null)
             {
                 objInHand.GetComponent<Rigidbody>().isKinematic = false;
-                // Vector3.forward is world +Z, so the throw goes the same way whatever the player
-                // faces.
-                objInHand.GetComponent<Rigidbody>().AddForce(Vector3.forward * throwForce, ForceMode.Impulse);
+                // Thrown where the camera looks, as the pick-up ray is cast.
+                objInHand.GetComponent<Rigidbody>().AddForce(Camera.main.transform.forward * throwForce, ForceMode.Impulse);
             }
             if (bc != null)
             {

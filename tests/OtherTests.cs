@@ -9,7 +9,7 @@ using Xunit;
 public class OtherTests : EngineTest
 {
     [Fact]
-    public void EPicksUpAPickableObjectInRangeAndGThrowsItAlongWorldZ()
+    public void EPicksUpAPickableObjectInRangeAndGThrowsItWhereThePlayerLooks()
     {
         var camera = Level.Make("Camera", null, Vector3.up);
         camera.tag = "MainCamera";
@@ -31,7 +31,7 @@ public class OtherTests : EngineTest
         Press(KeyCode.G);
         Assert.Null(crate.transform.parent);
         Run(0.5f);
-        Assert.Equal(1f, crate.transform.position.z, 1);
+        Assert.Equal(2f, crate.transform.position.x, 1);
     }
 
     [Fact]

@@ -88,6 +88,18 @@ public class PuzzleTests : EngineTest
     }
 
     [Fact]
+    public void MemoryPuzzleOpenedAgainDuringPlaybackPlaysOnlyTheNewSequence()
+    {
+        var mp = Memory(out var b);
+        Run(1f);
+        mp.ShowPuzzle();
+        var seq = Watch(b, out _);
+        Assert.Equal(3, seq.Count);
+        foreach (int i in seq) Click(b[i]);
+        Assert.EndsWith("2/3", mp.roundText.text);
+    }
+
+    [Fact]
     public void SpeedClickOpensTheDoorWhenTheButtonsAreClickedOneToN()
     {
         var grid = SpeedClick();
