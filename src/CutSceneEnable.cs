@@ -20,23 +20,23 @@ public class CutSceneEnable : MonoBehaviour
 
         // All three timers start together from scene start, so knock_time and fall_time count from
         // the beginning, not from the end of the cutscene.
-        Invoke("En", time);
-        Invoke("Pl0", knock_time);
-        Invoke("Pl1", fall_time);
+        Invoke("EndCutScene", time);
+        Invoke("PlayKnockSound", knock_time);
+        Invoke("PlayFallSound", fall_time);
     }
 
-    void En()
+    void EndCutScene()
     {
         player.SetActive(true);
         cutSceneObject.SetActive(false);
     }
 
-    void Pl0()
+    void PlayKnockSound()
     {
         audioSource.PlayOneShot(knock);
     }
 
-    void Pl1()
+    void PlayFallSound()
     {
         audioSource.PlayOneShot(cutSceneAudio);
     }

@@ -249,9 +249,9 @@ public class EnemyAI : MonoBehaviour
         {
             // Misses aim at an offset of up to missSpread in x and z, with y forced into 0..1 so
             // they never drop below the target point.
-            Vector3 maxSpreadPossible = Random.insideUnitSphere * missSpread;
-            maxSpreadPossible.y = Random.Range(0f, 1f);
-            shootDirection = ((targetPos + maxSpreadPossible) - origin).normalized;
+            Vector3 missOffset = Random.insideUnitSphere * missSpread;
+            missOffset.y = Random.Range(0f, 1f);
+            shootDirection = ((targetPos + missOffset) - origin).normalized;
         }
 
         // The 100-unit ray length also sets where a trail ends when nothing is hit.
@@ -316,7 +316,7 @@ public class EnemyAI : MonoBehaviour
         health = health - damage;
         if (isHead && sc_FPSController != null)
         {
-            sc_FPSController.DidHadShoot();
+            sc_FPSController.ShowHeadshotMarker();
         }
         if(health <= 0)
         {

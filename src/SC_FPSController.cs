@@ -314,7 +314,7 @@ public class SC_FPSController : MonoBehaviour
 
     #region Damage
 
-    public void DidHadShoot()
+    public void ShowHeadshotMarker()
     {
         aimHeadShootMarck.SetTrigger("Head");
     }

@@ -247,7 +247,7 @@ public class WeaponShooting : MonoBehaviour
             {
                 headAI.TakeDamage(headDamage);
                 if(sc_FPSController!=null)
-                    sc_FPSController.DidHadShoot();
+                    sc_FPSController.ShowHeadshotMarker();
             }
 
             if (hitEffectPrefab != null)
