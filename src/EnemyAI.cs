@@ -224,7 +224,7 @@ public class EnemyAI : MonoBehaviour
     }
     void PlayAtackSound()
     {
-        if (audioSource && bitSound && bitSound != null)
+        if (audioSource && bitSound)
         {
             audioSource.PlayOneShot(bitSound);
         }

@@ -51,9 +51,9 @@ public class PicUp : MonoBehaviour
 
             if (rb != null)
             {
-                objInHand.GetComponent<Rigidbody>().isKinematic = false;
+                rb.isKinematic = false;
                 // Thrown where the camera looks, as the pick-up ray is cast.
-                objInHand.GetComponent<Rigidbody>().AddForce(Camera.main.transform.forward * throwForce, ForceMode.Impulse);
+                rb.AddForce(Camera.main.transform.forward * throwForce, ForceMode.Impulse);
             }
             if (bc != null)
             {

@@ -287,8 +287,8 @@ public class WeaponShooting : MonoBehaviour
 
         // Each curve is sampled at a random 0..1 input, so its values act as fractions of
         // maxRecoilAngle.
-        float verticalRecoil = verticalRecoilCurve.Evaluate(UnityEngine.Random.value) * maxRecoilAngle;
-        float horizontalRecoil = horizontalRecoilCurve.Evaluate(UnityEngine.Random.value) * maxRecoilAngle * (UnityEngine.Random.value > 0.5f ? 1 : -1);
+        float verticalRecoil = verticalRecoilCurve.Evaluate(Random.value) * maxRecoilAngle;
+        float horizontalRecoil = horizontalRecoilCurve.Evaluate(Random.value) * maxRecoilAngle * (Random.value > 0.5f ? 1 : -1);
 
         currentRecoilY += verticalRecoil;
         currentRecoilX += horizontalRecoil;
@@ -332,7 +332,7 @@ public class WeaponShooting : MonoBehaviour
         }
         if (ammoText != null)
         {
-            ammoText.text = infiniteAmmoInMagazine ? $"∞/∞" : $"{currentAmmoInMagazine}/{currentAmmo}";
+            ammoText.text = infiniteAmmoInMagazine ? "∞/∞" : $"{currentAmmoInMagazine}/{currentAmmo}";
         }
     }
 }
